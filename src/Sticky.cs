@@ -204,10 +204,8 @@ public class Sticky : MonoBehaviour {
     void ResetIEnumerator() {
         ControlStack.stackIEnumerator = ControlStack.controlStack.GetEnumerator();
 
-        // Each pass calls MoveNext twice, so only every second entry is tested, and Current is
-        // read even when the second call has run past the end.
+        // Each pass moves on to the next entry and tests it.
         while(ControlStack.stackIEnumerator.MoveNext()) {
-            ControlStack.stackIEnumerator.MoveNext();
             if(ControlStack.stackIEnumerator.Current &&
             ControlStack.stackIEnumerator.Current.GetComponent<PlayerController>().controlCenter) {
                 return;

@@ -93,6 +93,13 @@ public class StickyTests {
 	}
 
 	[Fact]
+	public void TheEnumeratorIsLeftOnTheControlCenter() {
+		(Sticky center, Sticky c) = Group();
+		Assert.Equal("A, B, Center, C", Program.StackNames());
+		Assert.Same(center.gameObject, ControlStack.stackIEnumerator.Current);
+	}
+
+	[Fact]
 	public void TheEdgeIsChosenInTheSquaresOwnFrame() {
 		Sticky center = Sticker("Center", "Square", 0, 0, true);
 		GameObject top = Program.Piece("Top", "Circle", 0.1f, 2);

@@ -131,7 +131,7 @@ public class Sticky : MonoBehaviour {
 	}
 
     /// <summary>
-    /// Releases only the joints connected to obj. Its slot in attached is not cleared here.
+    /// Releases only the joints connected to obj and frees its slot in attached.
     /// </summary>
     public void Detach(GameObject obj) {
         for(int i = 0; i < attached.Length; i++) {
@@ -152,13 +152,14 @@ public class Sticky : MonoBehaviour {
                         Destroy(fixedJoint);
                     }
                 }
+                attached[i] = null;
             }
         }
     }
 
     /// <summary>
-    /// Destroys every joint on this piece, but leaves the control center on the stack and leaves
-    /// the attached slots filled.
+    /// Destroys every joint on this piece and frees every slot in attached, but leaves the control
+    /// center on the stack.
     /// </summary>
     public void DetachAll() {
         foreach(FixedJoint fixedJoint in GetComponents<FixedJoint>()) {
@@ -182,6 +183,7 @@ public class Sticky : MonoBehaviour {
                 }
             }
         }
+        attached = new GameObject[4];
     }
 
     /// <summary>

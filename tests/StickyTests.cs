@@ -63,6 +63,8 @@ public class StickyTests {
 		Assert.Equal("Circle", Program.StackNames());
 		Assert.Same(circle.rigidbody, Assert.Single(center.GetComponents<FixedJoint>()).connectedBody);
 		Assert.False(square.GetComponent<PlayerController>().jumpDetection);
+		Program.Touch(center.gameObject, square.gameObject, -0.5f, 0);
+		Assert.Equal("Circle, Square", Program.StackNames());
 	}
 
 	[Fact]
@@ -71,6 +73,8 @@ public class StickyTests {
 		center.DetachAll();
 		Assert.Equal("Center", Program.StackNames());
 		Assert.Empty(center.GetComponents<FixedJoint>());
+		Program.Touch(center.gameObject, Program.Piece("D", "Circle", 1, 0), 0.5f, 0);
+		Assert.Equal("Center, D", Program.StackNames());
 	}
 
 	[Fact]
@@ -80,6 +84,8 @@ public class StickyTests {
 		Assert.Equal("A, B, Center", Program.StackNames());
 		Assert.Empty(c.GetComponents<FixedJoint>());
 		Assert.True(center.GetComponent<PlayerController>().jumpDetection);
+		Program.Touch(c.gameObject, center.gameObject, 0, 0.5f);
+		Assert.Equal("A, B, Center, C", Program.StackNames());
 	}
 
 	[Fact]

@@ -89,8 +89,8 @@ public class Sticky : MonoBehaviour {
                 }
 
                 if(col.gameObject.tag == "Triangle") {
-                    col.gameObject.gameObject.GetComponent<Triangle>().ActiveSharp(0);
-                    col.gameObject.gameObject.GetComponent<Triangle>().DeactiveSwitch();
+                    col.gameObject.GetComponent<Triangle>().ActiveSharp(0);
+                    col.gameObject.GetComponent<Triangle>().DeactiveSwitch();
                 }
 			}
 

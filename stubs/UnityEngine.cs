@@ -84,7 +84,6 @@ namespace UnityEngine {
 			this.name = name;
 		}
 
-		public GameObject gameObject { get { return this; } }
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 
 		public T AddComponent<T>() where T : Component {
